@@ -157,7 +157,7 @@ namespace BradeVel.Drivers.LONWORKS
 				// The string is parsed and formatted back, so the stored address is always the
 				// formatted form, not the raw input. The length test runs first, so strings over
 				// 32 characters are never parsed.
-				if (strTemp.Length <= 32 && (m_api.StringToDeviceItem(model, strTemp, ref Item, BitTag) == (int) nodeerr.Success) && (m_api.DeviceItemToString(model, Item, ref strTemp, BitTag) == (int) nodeerr.Success)) 
+				if (strTemp.Length <= 32 && (m_api.StringToDeviceItem(model, strTemp, out Item, BitTag) == (int) nodeerr.Success) && (m_api.DeviceItemToString(model, Item, out strTemp, BitTag) == (int) nodeerr.Success)) 
 				{ 
 					m_api["dev,address"] = strTemp; 
 					return (int) nodeerr.Success; 
@@ -177,9 +177,9 @@ namespace BradeVel.Drivers.LONWORKS
 					BitTag = true; 
 				} 
  
-				if (m_api.StringToDeviceItem(model, strTemp, ref Item, BitTag) == (int) nodeerr.Success) 
+				if (m_api.StringToDeviceItem(model, strTemp, out Item, BitTag) == (int) nodeerr.Success) 
 				{ 
-					m_api.DeviceItemToString(model, Item, ref strTemp, BitTag); 
+					m_api.DeviceItemToString(model, Item, out strTemp, BitTag); 
 					 
 					// Bytes 2 and 3 of the item hold the species, low byte first; e.g. 0x02, 0x01
 					// give 0x0102. Item must have at least four bytes.
@@ -217,8 +217,8 @@ namespace BradeVel.Drivers.LONWORKS
 				else { 
 					bGroup = (byte)DEVADDR_GROUP.UNSIGNED; 
 				} 
-				m_api.GetDefaultAddress((ushort) model, bGroup, ref Item);
-				m_api.DeviceItemToString(model ,Item,ref strTemp, BitTag);
+				m_api.GetDefaultAddress((ushort) model, bGroup, out Item);
+				m_api.DeviceItemToString(model ,Item,out strTemp, BitTag);
 				m_api["dev,address"] = strTemp; 
 				return DoDataExchange(bSave);
 			} 

@@ -12,6 +12,15 @@ namespace BradeVel.Drivers.LONWORKS
 	{
 		public const string XML_FILE_NAME = "NVCFG000.xml";
 		
+		/// <summary>
+		/// Scaled types of a float kept as a 32-bit value plus a decimal word (eight absolute bytes).
+		/// </summary>
+		public enum ScaledDataType
+		{
+			SignedLong2 = 6,
+			UnsignedLong2 = 7
+		}
+
 		public Hashtable m_TblXMLFileList;
 
 		public XMLFile()
