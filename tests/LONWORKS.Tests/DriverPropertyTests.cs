@@ -40,5 +40,30 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			Assert.Equal("LonWorks NV", driver.GetPropertyName(Editor.DriverID));
 			Assert.Equal("Echelon", driver.GetPropertyMakerName(Editor.DriverID));
 		}
+
+		[Fact]
+		public void InQuiryAnswersTheStoredNumberThroughTheBase()
+		{
+			DriverAPIStore api = Editor.Register();
+			api["[lan],myport"] = "1628";
+			Assert.Equal(1628u, new DriverProperty().InQuiry(Editor.DriverID, "[lan],myport"));
+			Assert.Equal(0u, new DriverProperty().InQuiry(Editor.DriverID, "[lan],unset"));
+		}
+
+		[Fact]
+		public void SummariesShowTheLanAndMachinePanelsValues()
+		{
+			DriverAPIStore api = Editor.Register();
+			api["[lan],myport"] = "2000";
+			api["[lan],CfgServerAddress"] = "127.0.0.1";
+			api["[node],name"] = "Node1";
+			DriverProperty driver = new DriverProperty();
+			string lan = (string)driver.GetPropertySummary(Editor.DriverID, "[lan,summary]");
+			Assert.Contains("udMyPort=2000", lan);
+			Assert.Contains("ipCfgServerAddress=127.0.0.1", lan);
+			Assert.DoesNotContain("udTimeout", lan);
+			Assert.Equal("tbNodeName=Node1", driver.GetPropertySummary(Editor.DriverID, "[node,summary]"));
+			Assert.Null(driver.GetPropertySummary(Editor.DriverID, "[gmu,summary]"));
+		}
 	}
 }
