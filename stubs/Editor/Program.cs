@@ -65,7 +65,7 @@ static class Program
 		window.Controls.Add(cancel);
 		window.AcceptButton = ok;
 		window.CancelButton = cancel;
-		Application.Run(window);
+		window.ShowDialog();
 		return 0;
 	}
 
