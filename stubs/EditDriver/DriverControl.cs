@@ -54,6 +54,25 @@ namespace BradeVel.BaseClasses.EditDriver
 			}
 		}
 
+		protected void AddLabel(string name, string text, int x, int y)
+		{
+			Label label = new Label();
+			label.Name = name;
+			label.Text = text;
+			label.SetBounds(x, y, 100, 20);
+			Controls.Add(label);
+		}
+
+		protected NumericUpDown AddUpDown(string name, int x, int y, int maximum)
+		{
+			NumericUpDown upDown = new NumericUpDown();
+			upDown.Name = name;
+			upDown.Maximum = maximum;
+			upDown.SetBounds(x, y, 80, 20);
+			Controls.Add(upDown);
+			return upDown;
+		}
+
 		/// <summary>The child control of that name, at any depth, or null.</summary>
 		protected Control ControlGet(string name)
 		{

@@ -102,24 +102,6 @@ namespace BradeVel.BaseClasses.EditDriver
 			AddUpDown("udTxWait", 112, 108, 255);
 			AddLabel("label10", "ms", 196, 110);
 		}
-
-		protected void AddLabel(string name, string text, int x, int y)
-		{
-			Label label = new Label();
-			label.Name = name;
-			label.Text = text;
-			label.SetBounds(x, y, 100, 20);
-			Controls.Add(label);
-		}
-
-		protected void AddUpDown(string name, int x, int y, int maximum)
-		{
-			NumericUpDown upDown = new NumericUpDown();
-			upDown.Name = name;
-			upDown.Maximum = maximum;
-			upDown.SetBounds(x, y, 80, 20);
-			Controls.Add(upDown);
-		}
 	}
 
 	/// <summary>The editor's GMU port panel: the COM port number.</summary>
@@ -127,16 +109,8 @@ namespace BradeVel.BaseClasses.EditDriver
 	{
 		public PortGMUControl()
 		{
-			Label label = new Label();
-			label.Text = "COM Port";
-			label.SetBounds(8, 10, 100, 20);
-			Controls.Add(label);
-			NumericUpDown port = new NumericUpDown();
-			port.Name = "udComPort";
-			port.Minimum = 1;
-			port.Maximum = 16;
-			port.SetBounds(112, 8, 80, 20);
-			Controls.Add(port);
+			AddLabel("label1", "COM Port", 8, 10);
+			AddUpDown("udComPort", 112, 8, 16).Minimum = 1;
 			Size = new Size(300, 40);
 		}
 
@@ -152,10 +126,7 @@ namespace BradeVel.BaseClasses.EditDriver
 	{
 		public MachineControl()
 		{
-			Label label = new Label();
-			label.Text = "Node Name";
-			label.SetBounds(8, 10, 100, 20);
-			Controls.Add(label);
+			AddLabel("label1", "Node Name", 8, 10);
 			TextBox name = new TextBox();
 			name.Name = "tbNodeName";
 			name.SetBounds(112, 8, 160, 20);

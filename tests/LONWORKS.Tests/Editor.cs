@@ -35,6 +35,14 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			return panel;
 		}
 
+		/// <summary>Chooses an SNVT type in the configuration dialog and types its counts.</summary>
+		public static void SetCounts(Form dialog, string type, int inputs, int outputs)
+		{
+			Child<ComboBox>(dialog, "cbSNVTType").SelectedItem = type;
+			Child<NumericUpDown>(dialog, "udInputCount").Value = inputs;
+			Child<NumericUpDown>(dialog, "udOutputCount").Value = outputs;
+		}
+
 		public static T Child<T>(Control parent, string name) where T : Control
 		{
 			return (T)parent.Controls.Find(name, true)[0];

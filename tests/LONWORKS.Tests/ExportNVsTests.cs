@@ -8,13 +8,6 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 {
 	public class ExportNVsTests
 	{
-		static void SetCounts(Form dialog, string type, int inputs, int outputs)
-		{
-			Editor.Child<ComboBox>(dialog, "cbSNVTType").SelectedItem = type;
-			Editor.Child<NumericUpDown>(dialog, "udInputCount").Value = inputs;
-			Editor.Child<NumericUpDown>(dialog, "udOutputCount").Value = outputs;
-		}
-
 		static string Row(ListViewItem item)
 		{
 			return string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text));
@@ -31,10 +24,10 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 				Dialogs.Run(() => Dialogs.Click(window, "btSNVTConfig"),
 					dialog =>
 					{
-						SetCounts(dialog, "SNVT_temp", 1, 0);
-						SetCounts(dialog, "SNVT_flow_f", 1, 0);
-						SetCounts(dialog, "SNVT_switch", 0, 1);
-						SetCounts(dialog, "SNVT_state", 1, 0);
+						Editor.SetCounts(dialog, "SNVT_temp", 1, 0);
+						Editor.SetCounts(dialog, "SNVT_flow_f", 1, 0);
+						Editor.SetCounts(dialog, "SNVT_switch", 0, 1);
+						Editor.SetCounts(dialog, "SNVT_state", 1, 0);
 						Dialogs.Click(dialog, "btExport");
 						Dialogs.Click(dialog, "btCancel");
 					},
@@ -68,6 +61,29 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			Assert.Equal("nviTemp000,,WordAddress,,NVI00000,,", lines[5]);
 			Assert.Equal("nviState000_state_15,,BitAddress,,NVI00005.15,,", lines[25]);
 			Assert.Equal(27, lines.Length);
+		}
+
+		[Fact]
+		public void OverThreeThousandSymbolsTheExportAsksFirst()
+		{
+			Editor.RegisterDefaults();
+			using (Form window = Dialogs.Show(Editor.Open("guiportlan")))
+			{
+				Dialogs.Run(() => Dialogs.Click(window, "btSNVTConfig"),
+					dialog =>
+					{
+						Editor.SetCounts(dialog, "SNVT_state", 188, 0);
+						Dialogs.Click(dialog, "btExport");
+						Dialogs.Click(dialog, "btCancel");
+					},
+					export =>
+					{
+						Dialogs.Click(export, "btCSVExport");
+						Dialogs.Click(export, "btOK");
+					},
+					Dialogs.Answer("No"));
+			}
+			Assert.Equal(Dialogs.Text("LONWORKS_SYMBOL_COUNT_MSG"), Dialogs.Messages.Single());
 		}
 	}
 }

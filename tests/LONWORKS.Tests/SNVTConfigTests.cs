@@ -18,13 +18,6 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			}
 		}
 
-		static void SetCounts(Form dialog, string type, int inputs, int outputs)
-		{
-			Editor.Child<ComboBox>(dialog, "cbSNVTType").SelectedItem = type;
-			Editor.Child<NumericUpDown>(dialog, "udInputCount").Value = inputs;
-			Editor.Child<NumericUpDown>(dialog, "udOutputCount").Value = outputs;
-		}
-
 		[Fact]
 		public void CountsChosenInTheDialogAreSavedAndShownAgain()
 		{
@@ -32,8 +25,8 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			{
 				Assert.Equal(new[] { "NVCFG000", "NVCFG001" }, Editor.Child<ComboBox>(dialog, "cbNVList").Items.Cast<string>());
 				Assert.Equal(new[] { "SNVT_temp", "SNVT_flow_f", "SNVT_switch", "SNVT_state" }, Editor.Child<ComboBox>(dialog, "cbSNVTType").Items.Cast<string>());
-				SetCounts(dialog, "SNVT_switch", 1, 0);
-				SetCounts(dialog, "SNVT_temp", 6, 2);
+				Editor.SetCounts(dialog, "SNVT_switch", 1, 0);
+				Editor.SetCounts(dialog, "SNVT_temp", 6, 2);
 				Assert.Equal("Temp", Editor.Child<TextBox>(dialog, "tbNvName").Text);
 				Assert.Equal("nviTemp000\r\nnviTemp001\r\nnviTemp002\r\nnviTemp003\r\n:\r\nnviTemp005", Editor.Child<TextBox>(dialog, "tbInputAddressList").Text);
 				Assert.Equal("nvoTemp000\r\nnvoTemp001", Editor.Child<TextBox>(dialog, "tbOutputAddressList").Text);
@@ -47,7 +40,7 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 
 			OpenConfig(dialog =>
 			{
-				SetCounts(dialog, "SNVT_temp", 6, 2);
+				Editor.SetCounts(dialog, "SNVT_temp", 6, 2);
 				Editor.Child<ComboBox>(dialog, "cbSNVTType").SelectedItem = "SNVT_switch";
 				Assert.Equal(1, Editor.Child<NumericUpDown>(dialog, "udInputCount").Value);
 				Dialogs.Click(dialog, "btCancel");
@@ -65,11 +58,11 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 		{
 			OpenConfig(dialog =>
 			{
-				SetCounts(dialog, "SNVT_temp", 999, 26);
+				Editor.SetCounts(dialog, "SNVT_temp", 999, 26);
 				Dialogs.Click(dialog, "btOK");
 				Assert.Equal(string.Format(Dialogs.Text("LONWORKS_SNVT_COUNT_EXCEEDED_MSG"), 1024), Dialogs.Messages.Last());
 				Assert.True(dialog.Visible);
-				SetCounts(dialog, "SNVT_temp", 1, 0);
+				Editor.SetCounts(dialog, "SNVT_temp", 1, 0);
 				Editor.Child<NumericUpDown>(dialog, "udProgramID").Value = 5;
 				Dialogs.Click(dialog, "btOK");
 				AssertStillOpen(dialog, "LONWORKS_NVLIST_PROGID_MSG");
@@ -86,7 +79,7 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			OpenConfig(dialog =>
 			{
 				Assert.Equal(150, Editor.Child<NumericUpDown>(dialog, "udProgramID").Value);
-				SetCounts(dialog, "SNVT_temp", 2, 0);
+				Editor.SetCounts(dialog, "SNVT_temp", 2, 0);
 				Dialogs.Click(dialog, "btOK");
 				AssertStillOpen(dialog, "LONWORKS_NVLIST_PROGID2_MSG");
 				Dialogs.Click(dialog, "btOK");
@@ -132,8 +125,8 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 		{
 			OpenConfig(dialog =>
 			{
-				SetCounts(dialog, "SNVT_switch", 2, 1);
-				SetCounts(dialog, "SNVT_temp", 3, 4);
+				Editor.SetCounts(dialog, "SNVT_switch", 2, 1);
+				Editor.SetCounts(dialog, "SNVT_temp", 3, 4);
 				Dialogs.Click(dialog, "btReset");
 				Assert.Equal(Dialogs.Text("LONWORKS_SNVT_CONFIG_CLEAR_MSG"), Dialogs.Messages.Single());
 				Assert.Equal("0", Editor.Child<TextBox>(dialog, "tbUsedSNVTs").Text);
