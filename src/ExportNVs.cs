@@ -401,10 +401,11 @@ namespace BradeVel.Drivers.LONWORKS
 					}
 
 					// iABSOffset is only passed on to nested structures. The leaf rows take their
-					// addresses from iInAddress plus ucABSOffset/2.
-					iABSOffset += stSubElementList[iTemp].Size;
+					// addresses from iInAddress plus ucABSOffset/2. It counts words, so the size in
+					// bytes is halved.
+					iABSOffset += stSubElementList[iTemp].Size/2;
 
-					//워드단위이기 때문에 1바이트 짜리는 자름으로 1바이트를 추가해준다. 
+					// An odd size leaves a byte that the halving cut, which takes one more word.
 					if( (stSubElementList[iTemp].Size & 1) == 1 )
 					{
 						iABSOffset++;

@@ -846,6 +846,7 @@ namespace BradeVel.Drivers.LONWORKS {
             byte ucRawOffset            = 0;        // raw offset
             byte ucABSOffset            = 0;        // consider size offsets
             byte ucSubElementSize       = 0;        // sub element size
+            byte ucSubRawSize           = 0;        // sub element raw size
             ucRawSize                   = 0;
 
             if (stXMLSubElementList == null || stXMLSubElementList.Length == 0) {
@@ -881,10 +882,11 @@ namespace BradeVel.Drivers.LONWORKS {
                 if (stSubElementList[iSubElementIndex].usSubElementCount > 0) { 
                     ucSubElementSize    = GetSubElements(stXMLSubElementList[iSubElementIndex].SubElementList,
                                                         out stSubElementList[iSubElementIndex].st_SubElements,
-                                                        out ucRawSize);
+                                                        out ucSubRawSize);
                     ucTotalSubElementSize += (byte)ucSubElementSize;
                     ucABSOffset          += (byte)ucSubElementSize;
-                    ucRawOffset          += (byte)ucRawSize;
+                    ucRawOffset          += (byte)ucSubRawSize;
+                    ucRawSize            += (byte)ucSubRawSize;
                 }
                 else if (stSubElementList[iSubElementIndex].ucABSDataType == 16 && 
                     stXMLSubElementList[iSubElementIndex].BitFieldList != null) {

@@ -64,6 +64,60 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 		}
 
 		[Fact]
+		public void ANestedStructureAfterABitFieldTakesTheNextWordAndCountsEveryRawByte()
+		{
+			DriverAPIStore api = Editor.RegisterDefaults();
+			string list = Path.Combine(Path.GetDirectoryName(typeof(XMLFile).Assembly.Location), "NVCFG000.xml");
+			File.Move(list, list + ".kept");
+			string[] rows = null;
+			try
+			{
+				// level: 1 raw byte, 1 word; bits: 2 bytes, 1 word; inner: a (2 bytes) and b (1 raw byte), 2 words.
+				File.WriteAllText(list, "<SNVTList Version=\"1.0\"><ProgramID>0</ProgramID><FileName>NVCFG000</FileName>"
+					+ "<SNVT Name=\"SNVT_mix\"><NvName>Mix</NvName><Index>100</Index><Size>6</Size><DataType>255</DataType><ScaledDataType>255</ScaledDataType>"
+					+ "<SubElement Name=\"level\"><Size>1</Size><DataType>3</DataType></SubElement>"
+					+ "<SubElement Name=\"bits\"><Size>2</Size><DataType>16</DataType><BitField Name=\"on\" Offset=\"15\" /></SubElement>"
+					+ "<SubElement Name=\"inner\"><Size>3</Size><DataType>255</DataType><ScaledDataType>255</ScaledDataType>"
+					+ "<SubElement Name=\"a\"><Size>2</Size><DataType>5</DataType></SubElement>"
+					+ "<SubElement Name=\"b\"><Size>1</Size><DataType>3</DataType></SubElement></SubElement></SNVT></SNVTList>");
+				using (Form window = Dialogs.Show(Editor.Open("guiportlan")))
+				{
+					Dialogs.Run(() => Dialogs.Click(window, "btSNVTConfig"),
+						dialog =>
+						{
+							Editor.SetCounts(dialog, "SNVT_mix", 1, 0);
+							Dialogs.Click(dialog, "btExport");
+							Dialogs.Click(dialog, "btCancel");
+						},
+						export =>
+						{
+							rows = Editor.Child<ListView>(export, "lvNVList").Items.Cast<ListViewItem>().Select(Row).ToArray();
+							Dialogs.Click(export, "btOK");
+						});
+				}
+			}
+			finally
+			{
+				File.Delete(list);
+				File.Move(list + ".kept", list);
+			}
+			Assert.Equal(new[]
+			{
+				"0|nviMix000|SNVT_mix|Input||",
+				"||||Word|nviMix000_level|NVI00000",
+				"||||Bit|nviMix000_on|NVI00001.00",
+				"||||Word|nviMix000_inner_a|NVI00002",
+				"||||Word|nviMix000_inner_b|NVI00003",
+			}, rows);
+
+			EXTFile ext = new EXTFile();
+			ext.LoadEXTFile(api, 0);
+			NVFile nvFile = new NVFile();
+			nvFile.Initialize(ext, 0);
+			Assert.Equal(6, nvFile.m_SNVTList[100].ucRawSize);
+		}
+
+		[Fact]
 		public void OverThreeThousandSymbolsTheExportAsksFirst()
 		{
 			Editor.RegisterDefaults();
