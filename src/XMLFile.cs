@@ -58,7 +58,8 @@ namespace BradeVel.Drivers.LONWORKS
 
 		/// <summary>
 		/// Looks beside the assembly that defines XMLFile, not in the working directory. Returns
-		/// false, with clSNVTInfo null, when the file is missing or does not deserialize.
+		/// false, with clSNVTInfo null, when the file is missing, cannot be opened for reading or
+		/// does not deserialize.
 		/// </summary>
 		public bool GetSNVTList(string strFileName, out SNVTInfo clSNVTInfo)
 		{
@@ -72,11 +73,12 @@ namespace BradeVel.Drivers.LONWORKS
 			{
 					//define serializer
 					XmlSerializer serializer = new XmlSerializer(typeof(SNVTInfo));
-					//open source
-					FileStream fs = new FileStream(path, FileMode.Open);
+					FileStream fs = null;
 					//deserialize xml file to object
 					try
 					{
+						//open source
+						fs = new FileStream(path, FileMode.Open, FileAccess.Read);
 						XmlReaderSettings settings = new XmlReaderSettings();
 						// With DTDs prohibited, a file containing a DOCTYPE throws and counts as
 						// unreadable.
@@ -86,7 +88,7 @@ namespace BradeVel.Drivers.LONWORKS
 					}
 					catch
 					{
-						fs.Close();
+						if (fs != null) fs.Close();
 						return false;
 					}
 					fs.Close();

@@ -135,6 +135,20 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			}, Dialogs.Answer("Yes"));
 		}
 
+		[Fact]
+		public void AListThatCannotBeOpenedIsSkipped()
+		{
+			string standard = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(XMLFile).Assembly.Location), "NVCFG001.xml");
+			using (new System.IO.FileStream(standard, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None))
+			{
+				OpenConfig(dialog =>
+				{
+					Assert.Equal(new[] { "NVCFG000" }, Editor.Child<ComboBox>(dialog, "cbNVList").Items.Cast<string>());
+					Dialogs.Click(dialog, "btCancel");
+				});
+			}
+		}
+
 		[Theory]
 		[InlineData(null, "LONWORKS_XML_FILE_ERROR_MSG")]
 		[InlineData(5, "LONWORKS_XML_FILE_ERROR_MSG2")]
