@@ -307,9 +307,9 @@ namespace BradeVel.Drivers.LONWORKS
 			{
 				m_ExtFileInfo[Model].m_FileData[i] = 0;
 			}
-			// Each character takes two bytes, so only 32 characters fit; a longer name writes into
-			// the size field and beyond.
-			for (i = 0; i < Name.Length; i++)
+			// Each character takes two bytes, so only 32 characters fit; a longer name is cut there
+			// and leaves the size field alone.
+			for (i = 0; i < Name.Length && i < EDIT_EXT_FILE_NAME_MAX; i++)
 			{
 				tName = (ushort) Name[i];
 				System.BitConverter.GetBytes(tName).CopyTo(m_ExtFileInfo[Model].m_FileData, EDIT_EXT_NAME_OFFSET + i * 2);	//項目のファイル名を更新する

@@ -68,6 +68,13 @@ namespace BradeVel.Drivers.LONWORKS.Tests
 			Assert.Equal(EXTFile.EDIT_EXT_HEADER_SIZE, data.Length);
 			Assert.Equal(2, data[0]);
 			Assert.All(new ArraySegment<byte>(data, 2, data.Length - 2), b => Assert.Equal(0, b));
+
+			// A name over 32 characters is cut where the size field starts.
+			Assert.True(ext.SetEXTModelInfo(2, new string('n', 40), 3));
+			ext.GetExtFileData(2, out data);
+			Assert.Equal(EXTFile.EDIT_EXT_HEADER_SIZE, data.Length);
+			Assert.Equal((byte)'n', data[EXTFile.EDIT_EXT_SIZE_OFFSET - 2]);
+			Assert.All(new ArraySegment<byte>(data, EXTFile.EDIT_EXT_SIZE_OFFSET, 4), b => Assert.Equal(0, b));
 		}
 
 		[Fact]
