@@ -529,31 +529,35 @@ namespace BradeVel.Drivers.LONWORKS
 
 			// FileStream 또는 StreamWriter를 쓰기 전용으로 연다.
 			StreamWriter sw = new StreamWriter(ExportCSV.FileName); 
-			
-			// 파일 해더 섹션
-			sw.WriteLine("GP-Pro EX");
-			// These header lines and the column row make up the fixed layout of the symbol file.
-			sw.WriteLine("File Type,SymbolVariable");
-			sw.WriteLine("File Version,1,0");
-			sw.WriteLine("");
-
-			// PRO-EX 파일 컬럼 형식
-			sw.WriteLine("Name,Index,Type,Internal/External,Address,Keep,Comment");
-
-			for(i = 0 ; i < lvNVList.Items.Count ; i++)
+			try
 			{
-				if( (lvNVList.Items[i].SubItems[4].Text != ""))
+				// 파일 해더 섹션
+				sw.WriteLine("GP-Pro EX");
+				// These header lines and the column row make up the fixed layout of the symbol file.
+				sw.WriteLine("File Type,SymbolVariable");
+				sw.WriteLine("File Version,1,0");
+				sw.WriteLine("");
+
+				// PRO-EX 파일 컬럼 형식
+				sw.WriteLine("Name,Index,Type,Internal/External,Address,Keep,Comment");
+
+				for(i = 0 ; i < lvNVList.Items.Count ; i++)
 				{
-					// Each line holds the Name, an empty Index, a Type made of the Size text
-					// followed by "Address", and then the Address. The remaining columns are left
-					// empty.
-					sw.WriteLine("{0},,{1}Address,,{2},,", lvNVList.Items[i].SubItems[5].Text, lvNVList.Items[i].SubItems[4].Text, lvNVList.Items[i].SubItems[6].Text);
+					if( (lvNVList.Items[i].SubItems[4].Text != ""))
+					{
+						// Each line holds the Name, an empty Index, a Type made of the Size text
+						// followed by "Address", and then the Address. The remaining columns are left
+						// empty.
+						sw.WriteLine("{0},,{1}Address,,{2},,", lvNVList.Items[i].SubItems[5].Text, lvNVList.Items[i].SubItems[4].Text, lvNVList.Items[i].SubItems[6].Text);
+					}
 				}
+
+				sw.WriteLine("");
 			}
-
-			sw.WriteLine("");
-
-			sw.Close();
+			finally
+			{
+				sw.Close();
+			}
 
 		}
 	}

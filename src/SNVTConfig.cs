@@ -1306,6 +1306,7 @@ namespace BradeVel.Drivers.LONWORKS {
             m_NVFile.SaveNVFile();
             ExportNVs expnv = new ExportNVs(m_SNVTConfigList, m_NVFile.m_SNVTList);
             expnv.ShowDialog();
+            expnv.Dispose();
         }
 
         private void cbNVList_SelectedIndexChanged(object sender, System.EventArgs e) {
