@@ -17,7 +17,7 @@ namespace BradeVel.Drivers.LONWORKS
 	public class PortLANControl : BradeVel.BaseClasses.EditDriver.PortLANControl
 	{
 
-		public const string LONWORKS_PROP_UDP_ENTORY = "[udp],{0}";
+		public const string LONWORKS_PROP_UDP_ENTRY = "[udp],{0}";
 		/// <summary>
 		/// Prefix for every setting of this panel, e.g. "timeout" gives "[lan],timeout"; SNVTConfig
 		/// gets the same prefix so its list is stored under the same section.
@@ -43,10 +43,10 @@ namespace BradeVel.Drivers.LONWORKS
 			
 			ControlEnable("rdUDP",false);
 			TcpMode = enMode.Server;
-			NumericUpDown	UDWrk = (NumericUpDown)ControlGet("udMyPort");
+			NumericUpDown	udMyPort = (NumericUpDown)ControlGet("udMyPort");
 			// Same 1024 to 65535 range that DoDataExchange checks before saving "myport".
-			UDWrk.Minimum = 1024;
-			UDWrk.Maximum = 65535;
+			udMyPort.Minimum = 1024;
+			udMyPort.Maximum = 65535;
 			//Just in case some one was using the old driver and then ...
 			NumericUpDown control = (NumericUpDown)ControlGet("udTimeout");
 			// These controls are only hidden; DoDataExchange still loads and saves their values,
@@ -56,9 +56,9 @@ namespace BradeVel.Drivers.LONWORKS
 			control = (NumericUpDown) ControlGet("udTxWait");
 			control.Enabled = false;
 			control.Visible = false;
-			NumericUpDown	UDRetry = (NumericUpDown)ControlGet("udRetry");
-			UDRetry.Enabled = false;
-			UDRetry.Visible = false;
+			NumericUpDown	udRetry = (NumericUpDown)ControlGet("udRetry");
+			udRetry.Enabled = false;
+			udRetry.Visible = false;
 			
 			//Hide the labesl that go with those controls
 			Label text = (Label) ControlGet("label3");
@@ -261,34 +261,34 @@ namespace BradeVel.Drivers.LONWORKS
 		/// <param name="bSave">True if the data is to be saved, false if it is to be retrieved</param>
 		public override UInt32 DoDataExchange(bool bSave)
 		{	
-			NumericUpDown	control0 = (NumericUpDown)ControlGet("udTimeout");
+			NumericUpDown	udTimeout = (NumericUpDown)ControlGet("udTimeout");
 			// A value outside 1 to 127 is not written on save, so the stored timeout keeps its
 			// previous value; loading always reads it.
-			if(!bSave || (control0.Value >= 1 && control0.Value <= 127))
+			if(!bSave || (udTimeout.Value >= 1 && udTimeout.Value <= 127))
 			{
-				DDX_Text(bSave, control0, string.Format(LONWORKS_PROP_LAN_ENTRY, "timeout"));
+				DDX_Text(bSave, udTimeout, string.Format(LONWORKS_PROP_LAN_ENTRY, "timeout"));
 			}
 
-			NumericUpDown	control1 = (NumericUpDown)ControlGet("udRetry");
+			NumericUpDown	udRetry = (NumericUpDown)ControlGet("udRetry");
 			// Same save-only range check for retry, 0 to 255.
-			if(!bSave || (control1.Value >= 0x00 && control1.Value <= 0xFF))
+			if(!bSave || (udRetry.Value >= 0x00 && udRetry.Value <= 0xFF))
 			{
-				DDX_Text(bSave, control1, string.Format(LONWORKS_PROP_LAN_ENTRY, "retry"));
+				DDX_Text(bSave, udRetry, string.Format(LONWORKS_PROP_LAN_ENTRY, "retry"));
 			}
 
-			NumericUpDown	control2 = (NumericUpDown)ControlGet("udTxWait");
-			if(!bSave || (control2.Value >= 0x00 && control2.Value <= 0xFF))
+			NumericUpDown	udTxWait = (NumericUpDown)ControlGet("udTxWait");
+			if(!bSave || (udTxWait.Value >= 0x00 && udTxWait.Value <= 0xFF))
 			{
-				DDX_Text(bSave, control2, string.Format(LONWORKS_PROP_LAN_ENTRY, "txwait"));
+				DDX_Text(bSave, udTxWait, string.Format(LONWORKS_PROP_LAN_ENTRY, "txwait"));
 			}
 
-			NumericUpDown	UDWrk = (NumericUpDown)ControlGet("udMyPort");
-			if(!bSave || (UDWrk.Value >= 1024 && UDWrk.Value <= 65535))
+			NumericUpDown	udMyPort = (NumericUpDown)ControlGet("udMyPort");
+			if(!bSave || (udMyPort.Value >= 1024 && udMyPort.Value <= 65535))
 			{
-				DDX_Text(bSave, UDWrk, string.Format(LONWORKS_PROP_LAN_ENTRY, "myport"));
+				DDX_Text(bSave, udMyPort, string.Format(LONWORKS_PROP_LAN_ENTRY, "myport"));
 			}
-			CheckBox	Ch = (CheckBox)ControlGet("chAutoAlloc");
-			DDX_Check(bSave, Ch, string.Format(LONWORKS_PROP_LAN_ENTRY, "portauto"));
+			CheckBox	chAutoAlloc = (CheckBox)ControlGet("chAutoAlloc");
+			DDX_Check(bSave, chAutoAlloc, string.Format(LONWORKS_PROP_LAN_ENTRY, "portauto"));
 			DDX_Text(bSave, ipCfgServerAddress, string.Format(LONWORKS_PROP_LAN_ENTRY, "CfgServerAddress"));
 			// A port outside 1024 to 65535 is skipped on save, leaving the stored port unchanged.
 			if(!bSave || (udCfgServerPort.Value >= 1024 && udCfgServerPort.Value <= 65535))
