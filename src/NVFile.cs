@@ -105,12 +105,10 @@ namespace BradeVel.Drivers.LONWORKS
 			//Read: Get the EXT file and the data from the EXT file 
 			m_EXTFile.GetExtFileData(usModel, out m_NVData);
 
-			ulong ulDataLen = (ulong)m_NVData.Length;
-			
 			// Data of 78 bytes or fewer is replaced by a default table from CreateNVFile. That
 			// call also overwrites the header fields, which are then re-read from the new data
 			// below.
-			if (ulDataLen <= NV_HEADER_SUBELEMENT_COUNT_OFFSET)
+			if (m_NVData.Length <= NV_HEADER_SUBELEMENT_COUNT_OFFSET)
 			{
 				CreateNVFile(usModel, "NetVarConfig.NV", 1, out m_NVData);
 			}
@@ -227,10 +225,10 @@ namespace BradeVel.Drivers.LONWORKS
 			m_stNVFileHeader.usCounter = usCounter;
 			m_stNVFileHeader.chName = strName.ToCharArray();
 			// 80 + 0 + 4096 + 0 = 4176 bytes.
-			m_stNVFileHeader.ulSize = NV_HEADER_SIZE + 24 * 0 + 16 * 256 + 16 * 0; 
+			m_stNVFileHeader.ulSize = NV_HEADER_SIZE + NV_NETVAR_SIZE * 0 + NV_SNVT_SIZE * SNVTConfig.SNVT_TYPE_COUNT_MAX + NV_SUBELEMENT_SIZE * 0; 
 			m_stNVFileHeader.usFormatVersion = NV_FILE_FORMAT_VERSION;
 			m_stNVFileHeader.usNVCount = 0;
-			m_stNVFileHeader.usSNVTCount = 256;
+			m_stNVFileHeader.usSNVTCount = SNVTConfig.SNVT_TYPE_COUNT_MAX;
 			m_stNVFileHeader.usSubElementCount = 0;
  
             byFileData = new byte[m_stNVFileHeader.ulSize]; 
@@ -262,15 +260,15 @@ namespace BradeVel.Drivers.LONWORKS
 			// Every default SNVT gets these same values. The sub-element index field stays zero
 			// from the new array.
 			stSNVT.ucRawSize = 2;
-			stSNVT.ucRawDataType = 0x05;
+			stSNVT.ucRawDataType = (byte)ExportNVs.DATA_TYPE.UnsignedLong;
 			stSNVT.ucABSSize = 2;
-			stSNVT.ucABSDataType = 0x05;
+			stSNVT.ucABSDataType = (byte)ExportNVs.DATA_TYPE.UnsignedLong;
 			stSNVT.sScalingA = 0x01;
 			stSNVT.sScalingB = 0x00;
 			stSNVT.sScalingC = 0x00;
 			stSNVT.ucSNVTType = 0x00;
 			stSNVT.usSubElementCount = 0x0000;
-			for (int i = 0; i < 256; i++)
+			for (int i = 0; i < SNVTConfig.SNVT_TYPE_COUNT_MAX; i++)
 			{
 				byFileData[SNVTIndex + NV_SNVT_RAW_SIZE_OFFSET] = stSNVT.ucRawSize;
 				byFileData[SNVTIndex + NV_SNVT_RAW_DATA_TYPE_OFFSET] = stSNVT.ucRawDataType;
@@ -334,8 +332,8 @@ namespace BradeVel.Drivers.LONWORKS
 			m_stNVFileHeader.usSubElementCount =  (ushort) NoOfSubElms;
 			uint NVSize = m_stNVFileHeader.usNVCount * (uint) NV_NETVAR_SIZE;
 			uint SNVTSize = m_stNVFileHeader.usSNVTCount * (uint) NV_SNVT_SIZE;
-			uint SubELementsize = m_stNVFileHeader.usSubElementCount * (uint) NV_SUBELEMENT_SIZE; 
-			m_stNVFileHeader.ulSize = NV_HEADER_SIZE +  NVSize + SNVTSize + SubELementsize;
+			uint SubElementSize = m_stNVFileHeader.usSubElementCount * (uint) NV_SUBELEMENT_SIZE; 
+			m_stNVFileHeader.ulSize = NV_HEADER_SIZE +  NVSize + SNVTSize + SubElementSize;
 			
 			// The header and record sizes are all multiples of 4, so padding only applies if one
 			// of them changes.
