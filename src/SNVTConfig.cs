@@ -679,14 +679,14 @@ namespace BradeVel.Drivers.LONWORKS {
             int iSNVTTypeCount = m_SNVTConfigList.Length;
             m_NVFile.m_stNVFileHeader.usNVCount = (ushort)iSNVTTypeCount;
 
-            // set the comment for "ProgramID"
-            string strComment = String.Format(strEntrySection, "ProgramID");
-            if (m_api[strComment] == null) { 
+            // the key for "ProgramID"
+            string strKey = String.Format(strEntrySection, "ProgramID");
+            if (m_api[strKey] == null) { 
                 return;
             }
 
             // set the value for "ProgramID"
-            m_api[strComment] =  string.Format("{0:d3}", m_ProgramID);
+            m_api[strKey] =  string.Format("{0:d3}", m_ProgramID);
             m_NVFile.m_NVList = new NV_INFO[iSNVTTypeCount];
             for (int iSNVTTypeIndex = 0; iSNVTTypeIndex < iSNVTTypeCount; ++iSNVTTypeIndex) {
                 m_NVFile.m_NVList[iSNVTTypeIndex].strName               = string.Copy(m_SNVTConfigList[iSNVTTypeIndex].stSNVT.strNvName);
@@ -696,8 +696,7 @@ namespace BradeVel.Drivers.LONWORKS {
                 m_NVFile.m_NVList[iSNVTTypeIndex].usOutputCount         = (ushort)m_SNVTConfigList[iSNVTTypeIndex].iCurrentOutputCount;
                 // Each type's table slot in the NV file is addressed by its type number and
                 // rebuilt from the XML definition.
-                ref SNVT_INFO stSNVTInfo = ref m_NVFile.m_SNVTList[m_SNVTConfigList[iSNVTTypeIndex].stSNVT.Index];
-                stSNVTInfo                                              = GetSNVTInfo(m_SNVTConfigList[iSNVTTypeIndex].stSNVT);
+                m_NVFile.m_SNVTList[m_SNVTConfigList[iSNVTTypeIndex].stSNVT.Index] = GetSNVTInfo(m_SNVTConfigList[iSNVTTypeIndex].stSNVT);
             }
             m_NVFile.SaveNVFile();
             m_EXTFile.SaveEXTFile();
@@ -883,10 +882,10 @@ namespace BradeVel.Drivers.LONWORKS {
                     ucSubElementSize    = GetSubElements(stXMLSubElementList[iSubElementIndex].SubElementList,
                                                         out stSubElementList[iSubElementIndex].st_SubElements,
                                                         out ucSubRawSize);
-                    ucTotalSubElementSize += (byte)ucSubElementSize;
-                    ucABSOffset          += (byte)ucSubElementSize;
-                    ucRawOffset          += (byte)ucSubRawSize;
-                    ucRawSize            += (byte)ucSubRawSize;
+                    ucTotalSubElementSize += ucSubElementSize;
+                    ucABSOffset          += ucSubElementSize;
+                    ucRawOffset          += ucSubRawSize;
+                    ucRawSize            += ucSubRawSize;
                 }
                 else if (stSubElementList[iSubElementIndex].ucABSDataType == 16 && 
                     stXMLSubElementList[iSubElementIndex].BitFieldList != null) {
@@ -900,21 +899,21 @@ namespace BradeVel.Drivers.LONWORKS {
                     }
                 }
                 else if (stSubElementList[iSubElementIndex].ucABSDataType == 17) {
-                    ucRawOffset         += (byte)stSubElementList[iSubElementIndex].ucRawSize;
-                    ucRawSize           += (byte)stSubElementList[iSubElementIndex].ucRawSize;
+                    ucRawOffset         += stSubElementList[iSubElementIndex].ucRawSize;
+                    ucRawSize           += stSubElementList[iSubElementIndex].ucRawSize;
                     byte ucSize         = (byte)stXMLSubElementList[iSubElementIndex].Size;
                     if ((ucSize & 0x01) == 1) {
                         ++ucSize;
                     }
-                    ucABSOffset         += (byte)ucSize;
-                    ucTotalSubElementSize += (byte)ucSize;
+                    ucABSOffset         += ucSize;
+                    ucTotalSubElementSize += ucSize;
                 }
                 else {                                                  // NV_SIMPLE_BASETYPE
                     // Raw width follows the raw type and absolute width follows the absolute type.
                     // For example, raw 1 mapped to absolute 4 takes 1 raw byte and 2 absolute
                     // bytes.
-                    ucRawOffset         += (byte)GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
-                    ucRawSize           += (byte)GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
+                    ucRawOffset         += GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
+                    ucRawSize           += GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
                     if ((stSubElementList[iSubElementIndex].ucRawDataType == 8) &&
                         (stXMLSubElementList[iSubElementIndex].ScaledDataType == 7 || 
                          stXMLSubElementList[iSubElementIndex].ScaledDataType == 6)) {
@@ -923,8 +922,8 @@ namespace BradeVel.Drivers.LONWORKS {
                         ucTotalSubElementSize += 8;
                     }
                     else {
-                        ucABSOffset     += (byte)GetDataTypeSize(stSubElementList[iSubElementIndex].ucABSDataType);
-                        ucTotalSubElementSize += (byte)GetDataTypeSize(stSubElementList[iSubElementIndex].ucABSDataType);
+                        ucABSOffset     += GetDataTypeSize(stSubElementList[iSubElementIndex].ucABSDataType);
+                        ucTotalSubElementSize += GetDataTypeSize(stSubElementList[iSubElementIndex].ucABSDataType);
                     }
                 }
             }
@@ -1085,8 +1084,8 @@ namespace BradeVel.Drivers.LONWORKS {
             // A missing SNVTTypeCount key stops the method before anything is written. A missing
             // ProgramID key stops it after the count has been written.
             m_api = api;
-            // set the comment of "SNVTTypeCount"
-            string strComment = String.Format(strEntrySection, "SNVTTypeCount");
+            // the key for "SNVTTypeCount"
+            string strKey = String.Format(strEntrySection, "SNVTTypeCount");
             if (m_api == null) { 
                 return;
             }
@@ -1094,23 +1093,23 @@ namespace BradeVel.Drivers.LONWORKS {
                 return;
             }
             int iSNVTTypeCount = m_SNVTConfigList.Length;
-            if (m_api[strComment] == null) { 
+            if (m_api[strKey] == null) { 
                 return;
             }
-            m_api[strComment] = iSNVTTypeCount.ToString();
+            m_api[strKey] = iSNVTTypeCount.ToString();
 
-            // set the comment for "ProgramID"
-            strComment = String.Format(strEntrySection, "ProgramID");
-            if (m_api[strComment] == null) { 
+            // the key for "ProgramID"
+            strKey = String.Format(strEntrySection, "ProgramID");
+            if (m_api[strKey] == null) { 
                 return;
             }
             // set the value for "ProgramID"
-            m_api[strComment] =  string.Format("{0:d3}", m_ProgramID);
+            m_api[strKey] =  string.Format("{0:d3}", m_ProgramID);
 
             int iSNVTTypeIndex = 0;
             for (int iEntryCount = 0; iEntryCount < SNVT_TYPE_ENTRY_MAX; ++iEntryCount) // retrieving the entry count
             {
-                strComment = String.Format(strEntrySection, 
+                strKey = String.Format(strEntrySection, 
                     string.Format("SNVT{0:d3}", iEntryCount));
                 string strValue = "";
                 // Four records per key, so 256 types fill all 64 keys. NV names must not contain
@@ -1131,7 +1130,7 @@ namespace BradeVel.Drivers.LONWORKS {
                         m_SNVTConfigList[iSNVTTypeIndex].iCurrentOutputCount);
                     ++iSNVTTypeIndex;
                 }
-                m_api[strComment] = strValue;
+                m_api[strKey] = strValue;
                 // Keys after the last one written are left untouched. The loader stops after
                 // SNVTTypeCount records, so it does not read them.
                 if (iSNVTTypeIndex >= iSNVTTypeCount) { 
