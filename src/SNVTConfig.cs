@@ -722,14 +722,14 @@ namespace BradeVel.Drivers.LONWORKS {
             GetScalingFactors(stXMLSNVTInfo.strScaling, out stSNVTInfo.sScalingA, out stSNVTInfo.sScalingB, out stSNVTInfo.sScalingC);
             // Absolute type 255 marks a structure: the sizes come from its sub-elements, and the
             // raw size is replaced by their raw total.
-            if (stSNVTInfo.ucABSDataType == 255) {
+            if (stSNVTInfo.ucABSDataType == (int)ExportNVs.DATA_TYPE.Structure) {
                 stSNVTInfo.ucABSSize        = GetSubElements(stXMLSNVTInfo.SubElementList, out stSNVTInfo.st_SubElements, out stSNVTInfo.ucRawSize);
                 stSNVTInfo.usSubElementCount= (ushort)stSNVTInfo.st_SubElements.Length;
                 return    stSNVTInfo;
             }
-            else if (stSNVTInfo.ucRawDataType == 8) {
+            else if (stSNVTInfo.ucRawDataType == (int)ExportNVs.DATA_TYPE.SingleFloat) {
                 // Raw type 8 scaled to 6 or 7 takes 8 bytes, not the 4 the size table gives.
-                if ((stXMLSNVTInfo.ScaledDataType == 7) || (stXMLSNVTInfo.ScaledDataType == 6)) {
+                if ((stXMLSNVTInfo.ScaledDataType == (int)XMLFile.ScaledDataType.UnsignedLong2) || (stXMLSNVTInfo.ScaledDataType == (int)XMLFile.ScaledDataType.SignedLong2)) {
                     stSNVTInfo.ucABSSize        = 8;
                 }
                 else {
@@ -782,25 +782,25 @@ namespace BradeVel.Drivers.LONWORKS {
         /// unchanged; any other value maps to 5.
         /// </summary>
         private byte GetABSDataType(int iRawDataType) {
-            byte ucABSDataType      = 5;
+            byte ucABSDataType      = (byte)ExportNVs.DATA_TYPE.UnsignedLong;
             switch (iRawDataType) {
-                case 1:
-                    ucABSDataType   = 4;
+                case (int)ExportNVs.DATA_TYPE.SignedShort:
+                    ucABSDataType   = (byte)ExportNVs.DATA_TYPE.SignedLong;
                     break;
-                case 0:
-                case 2:
-                case 3:
-                    ucABSDataType   = 5;
+                case (int)ExportNVs.DATA_TYPE.Enumeration:
+                case (int)ExportNVs.DATA_TYPE.UnsignedShort:
+                case (int)ExportNVs.DATA_TYPE.UnsignedChar:
+                    ucABSDataType   = (byte)ExportNVs.DATA_TYPE.UnsignedLong;
                     break;
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                case 8:
-                case 9:
-                case 16:
-                case 17:
-                case 255:
+                case (int)ExportNVs.DATA_TYPE.SignedLong:
+                case (int)ExportNVs.DATA_TYPE.UnsignedLong:
+                case (int)ExportNVs.DATA_TYPE.SignedQuad:
+                case (int)ExportNVs.DATA_TYPE.UnsignedQuad:
+                case (int)ExportNVs.DATA_TYPE.SingleFloat:
+                case (int)ExportNVs.DATA_TYPE.DoubleFloat:
+                case (int)ExportNVs.DATA_TYPE.BitField:
+                case (int)ExportNVs.DATA_TYPE.UnsignedCharArray:
+                case (int)ExportNVs.DATA_TYPE.Structure:
                     ucABSDataType = (byte)iRawDataType;
                     break;
             }
@@ -813,17 +813,17 @@ namespace BradeVel.Drivers.LONWORKS {
         private byte GetDataTypeSize(int iDataType) {
             byte ucSize;
             switch (iDataType) {
-                case 0: 
-                case 1:
-                case 2:
-                case 3:
+                case (int)ExportNVs.DATA_TYPE.Enumeration: 
+                case (int)ExportNVs.DATA_TYPE.SignedShort:
+                case (int)ExportNVs.DATA_TYPE.UnsignedShort:
+                case (int)ExportNVs.DATA_TYPE.UnsignedChar:
                     ucSize              = 1;
                     break;
 
-                case 6:
-                case 7:
-                case 8:
-                case 9:
+                case (int)ExportNVs.DATA_TYPE.SignedQuad:
+                case (int)ExportNVs.DATA_TYPE.UnsignedQuad:
+                case (int)ExportNVs.DATA_TYPE.SingleFloat:
+                case (int)ExportNVs.DATA_TYPE.DoubleFloat:
                     ucSize              = 4;
                     break;
 
@@ -887,7 +887,7 @@ namespace BradeVel.Drivers.LONWORKS {
                     ucRawOffset          += ucSubRawSize;
                     ucRawSize            += ucSubRawSize;
                 }
-                else if (stSubElementList[iSubElementIndex].ucABSDataType == 16 && 
+                else if (stSubElementList[iSubElementIndex].ucABSDataType == (int)ExportNVs.DATA_TYPE.BitField && 
                     stXMLSubElementList[iSubElementIndex].BitFieldList != null) {
                     ucRawOffset         += (byte)stXMLSubElementList[iSubElementIndex].Size;
                     ucRawSize           += (byte)stXMLSubElementList[iSubElementIndex].Size;
@@ -898,7 +898,7 @@ namespace BradeVel.Drivers.LONWORKS {
                         ++ucTotalSubElementSize;
                     }
                 }
-                else if (stSubElementList[iSubElementIndex].ucABSDataType == 17) {
+                else if (stSubElementList[iSubElementIndex].ucABSDataType == (int)ExportNVs.DATA_TYPE.UnsignedCharArray) {
                     ucRawOffset         += stSubElementList[iSubElementIndex].ucRawSize;
                     ucRawSize           += stSubElementList[iSubElementIndex].ucRawSize;
                     byte ucSize         = (byte)stXMLSubElementList[iSubElementIndex].Size;
@@ -914,9 +914,9 @@ namespace BradeVel.Drivers.LONWORKS {
                     // bytes.
                     ucRawOffset         += GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
                     ucRawSize           += GetDataTypeSize(stSubElementList[iSubElementIndex].ucRawDataType);
-                    if ((stSubElementList[iSubElementIndex].ucRawDataType == 8) &&
-                        (stXMLSubElementList[iSubElementIndex].ScaledDataType == 7 || 
-                         stXMLSubElementList[iSubElementIndex].ScaledDataType == 6)) {
+                    if ((stSubElementList[iSubElementIndex].ucRawDataType == (int)ExportNVs.DATA_TYPE.SingleFloat) &&
+                        (stXMLSubElementList[iSubElementIndex].ScaledDataType == (int)XMLFile.ScaledDataType.UnsignedLong2 || 
+                         stXMLSubElementList[iSubElementIndex].ScaledDataType == (int)XMLFile.ScaledDataType.SignedLong2)) {
                         // Raw type 8 scaled to 6 or 7 takes 8 absolute bytes, as in GetSNVTInfo.
                         ucABSOffset     += 8;
                         ucTotalSubElementSize += 8;
