@@ -217,7 +217,7 @@ namespace BradeVel.Drivers.LONWORKS
 				else { 
 					bGroup = (byte)DEVADDR_GROUP.UNSIGNED; 
 				} 
-				m_api.GetDefaultAddress((ushort) model, bGroup, out Item);
+				m_api.GetDefaultAddress(model, bGroup, out Item);
 				m_api.DeviceItemToString(model ,Item,out strTemp, BitTag);
 				m_api["dev,address"] = strTemp; 
 				return DoDataExchange(bSave);

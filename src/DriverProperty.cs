@@ -65,7 +65,7 @@ namespace BradeVel.Drivers.LONWORKS
             // The control receives its API and group only after construction, so its constructor
             // cannot depend on them.
             pControl.DriverAPIs = this.DriverAPIs(DriverID);
-            ((DriverControl)pIDriverCtrl).Group = Group;
+            pControl.Group = Group;
 
             return(pIDriverCtrl);
         }

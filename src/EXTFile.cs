@@ -101,11 +101,10 @@ namespace BradeVel.Drivers.LONWORKS
 
 			for (int i = 0; i <= m_ModelNo_Max; i++)
 			{
-				uint ret;
 				ulong Size = 0;
 				// The returned status and size are ignored; m_FileData holds whatever the API
 				// hands back, which may be null.
-				ret = m_api.GetExtFileData((ushort)i, out Size, out m_ExtFileInfo[i].m_FileData);
+				m_api.GetExtFileData((ushort)i, out Size, out m_ExtFileInfo[i].m_FileData);
 				// Counter and name come from the indexer property, separately from the counter
 				// stored inside the buffer.
 				GetEXTModelIndexerInfo(i, out m_ExtFileInfo[i].m_strFileName, out m_ExtFileInfo[i].m_Counter);
@@ -173,8 +172,8 @@ namespace BradeVel.Drivers.LONWORKS
 		{
 			// The short cast truncates model numbers above 32767.
 			short ModelNumber = (short)Model;
-			short Counter = (short)0;
-			uint FileSize = (uint)0;
+			short Counter = 0;
+			uint FileSize = 0;
 
 			// A deleted model keeps a 72-byte header with zero comments and a zero data size, not
 			// an empty buffer.
@@ -292,7 +291,7 @@ namespace BradeVel.Drivers.LONWORKS
 			char[] Name;
 			if (FileName == null)
 			{
-				Name = ("").ToCharArray();
+				Name = "".ToCharArray();
 			}
 			else
 			{
@@ -311,7 +310,7 @@ namespace BradeVel.Drivers.LONWORKS
 			// and leaves the size field alone.
 			for (i = 0; i < Name.Length && i < EDIT_EXT_FILE_NAME_MAX; i++)
 			{
-				tName = (ushort) Name[i];
+				tName = Name[i];
 				System.BitConverter.GetBytes(tName).CopyTo(m_ExtFileInfo[Model].m_FileData, EDIT_EXT_NAME_OFFSET + i * 2);	//項目のファイル名を更新する
 			}
 

@@ -242,7 +242,7 @@ namespace BradeVel.Drivers.LONWORKS
 
 			for (int i = 0; i < m_stNVFileHeader.chName.Length; i++)
 			{
-				ushort ValChar = (ushort) m_stNVFileHeader.chName[i];
+				ushort ValChar = m_stNVFileHeader.chName[i];
 				BitConverter.GetBytes(ValChar).CopyTo(byFileData, NV_HEADER_NAME_OFFSET + i * 2);
 			}
 
@@ -352,7 +352,7 @@ namespace BradeVel.Drivers.LONWORKS
 			BitConverter.GetBytes(m_stNVFileHeader.usCounter).CopyTo(m_NVData, NV_HEADER_COUNTER_OFFSET);
 			for (i = 0; i < m_stNVFileHeader.chName.Length; i++)
 			{
-				ushort ValChar = (ushort) m_stNVFileHeader.chName[i];
+				ushort ValChar = m_stNVFileHeader.chName[i];
 				BitConverter.GetBytes(ValChar).CopyTo(m_NVData, NV_HEADER_NAME_OFFSET + i * 2);
 			}
 
